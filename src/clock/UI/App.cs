@@ -95,6 +95,7 @@ namespace clock.UI
                 //取消关闭
                 e.Cancel = true;
             };
+            UIHelper.CreateWindow(module, "clock.xaml", "clock.show").Show();
             return window;
         }
 

@@ -30,7 +30,7 @@ namespace clock.Service
             {
                 try
                 {
-                    string apiAddress = "https://config.example/api/Config";
+                    string apiAddress = Environment.GetEnvironmentVariable("CLOCK_CONFIG_API") ?? "https://config.example/api/Config";
                     using (HttpClient client = new HttpClient())
                     {
                         HttpResponseMessage response = client.GetAsync(apiAddress).Result;

@@ -163,9 +163,7 @@ namespace clock.Service
                 int startHour = appSetting.StartHour;
                 int startMinute = appSetting.StartMinute;
                 int startSecond = appSetting.StartSecond;
-                // These are int products, so a start hour of about 597 or more overflows before
-                // the value is widened to long.
-                stopwatchStartMills = startHour * 3600000 + startMinute * 60000 + startSecond * 1000;
+                stopwatchStartMills = startHour * 3600000L + startMinute * 60000L + startSecond * 1000L;
                 stopwatchElapse = new Stopwatch();
                 stopwatchRun = new Timer();
                 stopwatchRun.Interval = 100;
@@ -287,7 +285,7 @@ namespace clock.Service
 
                 // A zero total does not start: no timer is created and the display keeps its
                 // initial value.
-                countdownTotalMills = countHour * 3600000 + countMinute * 60000 + countSecond * 1000;
+                countdownTotalMills = countHour * 3600000L + countMinute * 60000L + countSecond * 1000L;
                 if (countdownTotalMills == 0)
                 {
                     return;

@@ -36,10 +36,7 @@ namespace Plugin.UI.Converters
                     if (num > 0)
                     {
                         int next = count - 2 * num;
-                        string newValue = phone.Substring(next, num) ?? "";
-                        // Replace swaps every occurrence of the chosen substring, not only the one
-                        // at position next.
-                        value = phone.Replace(newValue, "****");
+                        value = phone.Remove(next, num).Insert(next, "****");
                     }
                 }
             }

@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace clock.Tests
 {
     public class AppSettingTests
@@ -45,6 +47,30 @@ namespace clock.Tests
             Assert.Equal(@"mm\:ss", loaded.CountdownUserDefinedFormat);
             Assert.Equal(3, loaded.DateTimeUserSelectedFormat);
             Assert.Equal(9, loaded.CountdownFormatList.Count());
+        }
+
+        [Fact]
+        public void CorruptFileIsDeletedAndDefaultsLoad()
+        {
+            File.WriteAllText(SettingFile, "{\"currentMode\": 0, \"isShowMain\":");
+
+            var setting = NewSetting();
+
+            Assert.False(File.Exists(SettingFile));
+            Assert.Equal(2, setting.CurrentMode);
+            Assert.True(setting.IsShowMain);
+            Assert.Equal(5, setting.CountMinute);
+        }
+
+        [Fact]
+        public void EmptyCustomCountdownFormatIsIgnored()
+        {
+            var setting = NewSetting();
+            setting.CountdownUserDefinedFormat = @"ss";
+            setting.CountdownUserDefinedFormat = "";
+
+            Assert.Equal("ss", setting.CountdownUserDefinedFormat);
+            Assert.Equal("ss", NewSetting().CountdownUserDefinedFormat);
         }
     }
 }

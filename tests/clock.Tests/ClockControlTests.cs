@@ -55,6 +55,50 @@ namespace clock.Tests
         }
 
         [Fact]
+        public void StopwatchIdleDisplayFollowsStartTimeAndSettings()
+        {
+            setting.StartHour = 1;
+            setting.StartMinute = 5;
+            setting.StartSecond = 3;
+            var control = Start(0);
+            Assert.Equal("65:03.00", show.ClockInfo);
+
+            setting.IsShowHour = true;
+            control.ChangeMode();
+            Assert.Equal("01:05:03.00", show.ClockInfo);
+
+            setting.ShowStopwatchMillis = (int)ShowMillisType.Hide;
+            control.ChangeMode();
+            Assert.Equal("01:05:03", show.ClockInfo);
+        }
+
+        [Fact]
+        public void StopwatchRunsLapsNewestFirstAndResets()
+        {
+            var control = Start(0);
+            Assert.Equal("00:00.00", show.ClockInfo);
+
+            control.StopwatchStart();
+            WaitFor(IsRunningStopwatch);
+            control.StopwatchCount();
+            WaitFor(p => p.Contains("计次1："));
+            control.StopwatchCount();
+            var lines = WaitFor(p => p.Contains("计次2：")).Split(Environment.NewLine);
+            Assert.StartsWith("计次2：", lines[1]);
+            Assert.StartsWith("计次1：", lines[2]);
+
+            control.StopwatchPause();
+            control.StopwatchCount();
+            string paused = show.ClockInfo.Split(Environment.NewLine)[0];
+            control.StopwatchPause();
+            var resumed = WaitFor(p => string.CompareOrdinal(p.Split(Environment.NewLine)[0], paused) > 0);
+            Assert.DoesNotContain("计次3", resumed);
+
+            control.StopwatchReset();
+            Assert.Equal("00:00.00", WaitFor(p => !p.Contains("计次")));
+        }
+
+        [Fact]
         public void StopwatchStartsFrom600Hours()
         {
             setting.StartHour = 600;
@@ -64,6 +108,47 @@ namespace clock.Tests
             control.StopwatchStart();
 
             Assert.StartsWith("600:00:00.", WaitFor(p => p != "600:00:00.00"));
+        }
+
+        [Fact]
+        public void CountdownIdleDisplayUsesPresetOrCustomFormat()
+        {
+            var control = Start(1);
+            Assert.Equal("00:05:00.00", show.ClockInfo);
+
+            setting.CountdownUserSelectedFormat = (int)CountdownFormat.Define;
+            setting.CountdownUserDefinedFormat = @"mm\:ss";
+            control.ChangeMode();
+            Assert.Equal("05:00", show.ClockInfo);
+        }
+
+        [Fact]
+        public void CountdownEndsWithEndTextAndPublishesCountdownEnd()
+        {
+            setting.CountMinute = 0;
+            setting.CountSecond = 1;
+            setting.EndText = "时间到";
+            using var ended = new ManualResetEventSlim();
+            messageBus.Subscre<CountdownEnd>(p => ended.Set(), 0);
+            var control = Start(1);
+
+            control.CountdownStart();
+
+            WaitFor(p => p == "时间到");
+            Assert.True(ended.Wait(TimeSpan.FromSeconds(5)));
+        }
+
+        [Fact]
+        public void CountdownWithZeroTotalDoesNotStart()
+        {
+            setting.CountMinute = 0;
+            var control = Start(1);
+
+            control.CountdownStart();
+            setting.CountSecond = 3;
+            control.ChangeMode();
+
+            Assert.Equal("00:00:03.00", show.ClockInfo);
         }
 
         [Fact]
@@ -78,6 +163,35 @@ namespace clock.Tests
             control.CountdownStart();
 
             Assert.StartsWith("24:23:59:5", WaitFor(p => p != "25:00:00:00"));
+        }
+
+        [Fact]
+        public void DateTimeShowsTheCurrentTimeInTheSelectedFormat()
+        {
+            Start(2);
+            var shown = DateTime.ParseExact(WaitFor(p => true), "yyyy-MM-dd HH:mm:ss", CultureInfo.CurrentCulture);
+            Assert.True(Math.Abs((DateTime.Now - shown).TotalSeconds) < 5);
+
+            setting.DateTimeUserSelectedFormat = (int)clock.Abstract.DatetimeFormat.Define;
+            setting.DateTimeUserDefinedFormat = "HH:mm:ss, yyyy";
+            WaitFor(p => DateTime.TryParseExact(p, "HH:mm:ss, yyyy", CultureInfo.CurrentCulture, DateTimeStyles.None, out _));
+        }
+
+        [Fact]
+        public void ChangeModeRedrawsTheNewModeAndKeepsAStopwatchRunning()
+        {
+            var control = Start(0);
+            control.StopwatchStart();
+            string before = WaitFor(IsRunningStopwatch);
+
+            setting.CurrentMode = 1;
+            control.ChangeMode();
+            Assert.Equal("00:05:00.00", show.ClockInfo);
+
+            setting.CurrentMode = 0;
+            control.ChangeMode();
+            string after = WaitFor(p => IsRunningStopwatch(p) && p != before);
+            Assert.True(string.CompareOrdinal(after, before) > 0);
         }
     }
 }

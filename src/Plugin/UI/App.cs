@@ -97,7 +97,6 @@ namespace Plugin.UI
         public void ForceShow()
         {
             EnsureMainWindow();
-            MainWindow.Visibility = Visibility.Visible;
             if (MainWindow.WindowState == WindowState.Minimized)
             {
                 MainWindow.WindowState = WindowState.Normal;

@@ -24,7 +24,7 @@ namespace Calabash
             builder.RegisterType<CalabashServiceProvider>().As<ICalabashServiceProvider>().SingleInstance();
             builder.RegisterType<ViewModelFactory>().As<IViewModelFactory>().SingleInstance();
 
-            foreach (var type in assemblies.SelectMany(p => p.GetTypes()).Where(p => !p.IsAbstract))
+            foreach (var type in assemblies.SelectMany(p => p.GetTypes()))
             {
                 var inject = type.GetCustomAttribute<InjectAttribute>();
                 if (inject == null)

@@ -17,11 +17,6 @@ namespace Plugin.UI
         protected readonly ICalabashServiceProvider serviceProvider;
 
         /// <summary>
-        /// 日志
-        /// </summary>
-        private readonly ILogger logger;
-
-        /// <summary>
         /// 系统托盘图标
         /// </summary>
         private TaskbarIcon notifyIcon;
@@ -32,7 +27,6 @@ namespace Plugin.UI
         protected App(ICalabashServiceProvider serviceProvider, ILogger logger, IMessageBus messageBus, IApplicationHostConfigure hostConfigure, IAppCommandLineArgs args)
         {
             this.serviceProvider = serviceProvider;
-            this.logger = logger;
             // 只能通过托盘的退出关闭程序
             ShutdownMode = ShutdownMode.OnExplicitShutdown;
         }
@@ -68,7 +62,6 @@ namespace Plugin.UI
             notifyIcon = (TaskbarIcon)CreateNotifyIcon();
             notifyIcon.ForceCreate(false);
             ShowMainWindow();
-            logger.Debug(AppName + " started");
         }
 
         /// <summary>

@@ -640,12 +640,23 @@ namespace clock.UI.ViewModels
             {
                 format = appSetting.DateTimeUserDefinedFormat;
             }
-            // This formats only the moment of the call. The display does not tick here.
-            ShowDateTime = DateTime.Now.ToString(format);
-            Application.Current.Dispatcher.Invoke(() =>
+            try
             {
-                TriggerPropertyChanged(nameof(ShowDateTime));
-            });
+                // This formats only the moment of the call. The display does not tick here.
+                ShowDateTime = DateTime.Now.ToString(format);
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    TriggerPropertyChanged(nameof(ShowDateTime));
+                });
+            }
+            catch (FormatException)
+            {
+                string tip = "当前自定义的日期时间格式错误，请参照【自定义格式教程】重新填写。";
+                Task.Delay(10).ContinueWith(o =>
+                {
+                    ShowMessage(tip);
+                });
+            }
         }
 
         #endregion

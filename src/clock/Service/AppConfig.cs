@@ -39,8 +39,7 @@ namespace clock.Service
                             string content = response.Content.ReadAsStringAsync().Result;
                             JObject json = JObject.Parse(content);
                             // If "success", "data" or one of its keys is missing, an exception is
-                            // thrown and only logged, so IsReady stays false and Ready never
-                            // fires.
+                            // thrown, and the catch below uses the fallback values.
                             bool success = json["success"].Value<bool>();
                             if (success)
                             {
@@ -73,6 +72,10 @@ namespace clock.Service
                 catch (Exception ex)
                 {
                     logger.Error("InitAppConfig Exception：" + ex.Message);
+                    QQ = "123456789";
+                    QQLink = "";
+                    IsReady = true;
+                    Ready?.Invoke(this, EventArgs.Empty);
                 }
             });
         }

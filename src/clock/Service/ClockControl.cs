@@ -16,6 +16,7 @@ namespace clock.Service
         private readonly IAppSetting appSetting;
         private readonly IClockShowService showService;
         private readonly IMessageBus messageBus;
+        private readonly object syncRoot = new object();
 
         public ClockControl(ILoggerProvider loggerProvider, IAppSetting appSetting, IClockShowService showService, IMessageBus messageBus)
         {
@@ -138,22 +139,34 @@ namespace clock.Service
 
         public void StopwatchStart()
         {
-            StartStopwatch();
+            lock (syncRoot)
+            {
+                StartStopwatch();
+            }
         }
 
         public void StopwatchPause()
         {
-            PauseOrContinueStopwatch();
+            lock (syncRoot)
+            {
+                PauseOrContinueStopwatch();
+            }
         }
 
         public void StopwatchCount()
         {
-            CountStopwatch();
+            lock (syncRoot)
+            {
+                CountStopwatch();
+            }
         }
 
         public void StopwatchReset()
         {
-            ResetStopwatch();
+            lock (syncRoot)
+            {
+                ResetStopwatch();
+            }
         }
 
         private void StartStopwatch()
@@ -261,17 +274,26 @@ namespace clock.Service
 
         public void CountdownStart()
         {
-            StartCountdown();
+            lock (syncRoot)
+            {
+                StartCountdown();
+            }
         }
 
         public void CountdownPause()
         {
-            PauseOrContinueCountdown();
+            lock (syncRoot)
+            {
+                PauseOrContinueCountdown();
+            }
         }
 
         public void CountdownReset()
         {
-            ResetCountdown();
+            lock (syncRoot)
+            {
+                ResetCountdown();
+            }
         }
 
         private void StartCountdown()
@@ -364,21 +386,25 @@ namespace clock.Service
 
         /// <summary>
         /// Runs on a thread-pool thread for every tick of every timer, so ShowClockInfo is called
-        /// from threads other than the UI thread.
+        /// from threads other than the UI thread. It holds syncRoot, as the start, pause, lap and
+        /// reset calls do, so a tick never sees their fields or laps half changed.
         /// </summary>
         private void ShowClockContent(object? sender, ElapsedEventArgs e)
         {
-            if (appSetting.CurrentMode == 0)
+            lock (syncRoot)
             {
-                ShowStopwatchContent();
-            }
-            else if (appSetting.CurrentMode == 1)
-            {
-                ShowCountdownContent(); ;
-            }
-            else if (appSetting.CurrentMode == 2)
-            {
-                ShowDatetimeContent();
+                if (appSetting.CurrentMode == 0)
+                {
+                    ShowStopwatchContent();
+                }
+                else if (appSetting.CurrentMode == 1)
+                {
+                    ShowCountdownContent(); ;
+                }
+                else if (appSetting.CurrentMode == 2)
+                {
+                    ShowDatetimeContent();
+                }
             }
         }
 

@@ -47,7 +47,7 @@ namespace Plugin.UI.ViewModels
         protected void SetValue<T>(ref T target, T value, string triggerPropertyName = "", bool save = true)
         {
             // The property is raised only when a name is given. With save left true, each set
-            // applies the setting immediately, with a null parameter.
+            // applies the setting immediately, with a null parameter, and clears Changed.
             target = value;
             if (!string.IsNullOrEmpty(triggerPropertyName))
             {
@@ -57,6 +57,8 @@ namespace Plugin.UI.ViewModels
             if (save)
             {
                 ApplySetting(null);
+                _changed = false;
+                TriggerPropertyChanged(nameof(Changed));
             }
         }
 

@@ -31,7 +31,7 @@ namespace clock.UI.ViewModels
         /// </summary>
         private readonly IAppConfig appConfig;
         /// <summary>
-        /// app配置
+        /// app设置
         /// </summary>
         private readonly IAppSetting appSetting;
         /// <summary>
@@ -64,15 +64,15 @@ namespace clock.UI.ViewModels
         /// <param name="loggerProvider"></param>
         /// <param name="messageBus"></param>
         /// <param name="appConfig"></param>
-        /// <param name="appStting"></param>
+        /// <param name="appSetting"></param>
         /// <param name="clockControl"></param>
         /// <param name="messageHelper"></param>
         /// <param name="versionProvider"></param>
-        public Main(ILoggerProvider loggerProvider, IMessageBus messageBus, IAppConfig appConfig, IAppSetting appStting, IClockControl clockControl, IMessageHelper messageHelper, IVersionProvider versionProvider)
+        public Main(ILoggerProvider loggerProvider, IMessageBus messageBus, IAppConfig appConfig, IAppSetting appSetting, IClockControl clockControl, IMessageHelper messageHelper, IVersionProvider versionProvider)
         {
             this.logger = loggerProvider.GetLogger("Clock.Main");
             this.appConfig = appConfig;
-            this.appSetting = appStting;
+            this.appSetting = appSetting;
             this.clockControl = clockControl;
             this.messageBus = messageBus;
             this.messageHelper = messageHelper;
@@ -175,7 +175,7 @@ namespace clock.UI.ViewModels
             }
             catch (Exception ex)
             {
-                logger.Error($"UpdateVersionInfo Exception:" + ex.Message);
+                logger.Error("UpdateVersionInfo Exception:" + ex.Message);
             }
         }
 
@@ -204,8 +204,7 @@ namespace clock.UI.ViewModels
             }
             catch (Exception ex)
             {
-                string exstr = "LoadLocalConfig Exception：" + ex.Message;
-                logger.Error(exstr);
+                logger.Error("LoadLocalConfig Exception：" + ex.Message);
             }
         }
 
@@ -482,7 +481,7 @@ namespace clock.UI.ViewModels
         /// <param name="obj"></param>
         private void OnTextBoxPreviewTextInput(object obj)
         {
-            var e = obj as System.Windows.Input.TextCompositionEventArgs;
+            var e = obj as TextCompositionEventArgs;
             if (e == null)
                 return;
 
@@ -552,8 +551,7 @@ namespace clock.UI.ViewModels
         {
             try
             {
-                // The total is in seconds. For example, 1 h 2 min 3 s gives 3600 + 120 + 3 = 3723
-                // s.
+                // The total is in seconds. For example, 1 h 2 min 3 s gives 3600 + 120 + 3 = 3723 s.
                 TimeSpan timeSpan = TimeSpan.FromSeconds(appSetting.CountHour * 3600 + appSetting.CountMinute * 60 + appSetting.CountSecond);
 
                 string style = GetCountdownFormat();
@@ -880,9 +878,9 @@ namespace clock.UI.ViewModels
             set
             {
                 // On a parse failure TryParse leaves 0, so an empty or invalid box stores 0.
-                int jj;
-                int.TryParse(value, out jj);
-                appSetting.StartHour = jj;
+                int hour;
+                int.TryParse(value, out hour);
+                appSetting.StartHour = hour;
                 TriggerPropertyChanged(nameof(StartHour));
             }
         }
@@ -896,9 +894,9 @@ namespace clock.UI.ViewModels
             }
             set
             {
-                int ff;
-                int.TryParse(value, out ff);
-                appSetting.StartMinute = ff;
+                int minute;
+                int.TryParse(value, out minute);
+                appSetting.StartMinute = minute;
                 TriggerPropertyChanged(nameof(StartMinute));
             }
         }
@@ -912,9 +910,9 @@ namespace clock.UI.ViewModels
             }
             set
             {
-                int mm;
-                int.TryParse(value, out mm);
-                appSetting.StartSecond = mm;
+                int second;
+                int.TryParse(value, out second);
+                appSetting.StartSecond = second;
                 TriggerPropertyChanged(nameof(StartSecond));
             }
         }
@@ -949,7 +947,7 @@ namespace clock.UI.ViewModels
         }
 
         /// <summary>
-        /// spiltcount按钮是否可用
+        /// 计次按钮是否可用
         /// </summary>
         [Obfuscation(Exclude = true)]
         public bool StopwatchCountEnabled
@@ -993,9 +991,9 @@ namespace clock.UI.ViewModels
             {
                 // The same rule applies: unparsable input becomes 0, and the value is stored
                 // immediately.
-                int jj;
-                int.TryParse(value, out jj);
-                appSetting.CountHour = jj;
+                int hour;
+                int.TryParse(value, out hour);
+                appSetting.CountHour = hour;
                 TriggerPropertyChanged(nameof(CountHour));
             }
         }
@@ -1009,9 +1007,9 @@ namespace clock.UI.ViewModels
             }
             set
             {
-                int ff;
-                int.TryParse(value, out ff);
-                appSetting.CountMinute = ff;
+                int minute;
+                int.TryParse(value, out minute);
+                appSetting.CountMinute = minute;
                 TriggerPropertyChanged(nameof(CountMinute));
             }
         }
@@ -1025,9 +1023,9 @@ namespace clock.UI.ViewModels
             }
             set
             {
-                int mm;
-                int.TryParse(value, out mm);
-                appSetting.CountSecond = mm;
+                int second;
+                int.TryParse(value, out second);
+                appSetting.CountSecond = second;
                 TriggerPropertyChanged(nameof(CountSecond));
             }
         }
@@ -1115,10 +1113,10 @@ namespace clock.UI.ViewModels
             }
             set
             {
-                int mm;
+                int seconds;
                 // WaitSeconds of 0 makes the auto-restart fire with no delay.
-                int.TryParse(value, out mm);
-                appSetting.WaitSeconds = mm;
+                int.TryParse(value, out seconds);
+                appSetting.WaitSeconds = seconds;
                 TriggerPropertyChanged(nameof(WaitSeconds));
             }
         }

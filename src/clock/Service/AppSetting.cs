@@ -116,8 +116,7 @@ namespace clock.Service
             }
             catch (Exception ex)
             {
-                string error = "LoadLocalConfig Exception：" + ex.Message;
-                logger.Error(error);
+                logger.Error("LoadLocalConfig Exception：" + ex.Message);
                 FileInfo file = new FileInfo(ConfigFilePath);
                 if (file.Exists)
                     file.Delete();
@@ -146,8 +145,7 @@ namespace clock.Service
             }
             catch (Exception ex)
             {
-                string error = "SaveLocalConfig Exception：" + ex.Message;
-                logger.Error(error);
+                logger.Error("SaveLocalConfig Exception：" + ex.Message);
             }
         }
 
@@ -156,13 +154,13 @@ namespace clock.Service
             string saveFile = ConfigFilePath;
             try
             {
-                var WriteContent = Encoding.UTF8.GetBytes(content);
+                var writeContent = Encoding.UTF8.GetBytes(content);
                 // Truncate needs an existing file and Create makes one, so a longer old file
                 // leaves no trailing bytes behind.
                 FileMode fileMode = File.Exists(saveFile) ? FileMode.Truncate : FileMode.Create;
                 using (FileStream fs = new FileStream(saveFile, fileMode, FileAccess.Write))
                 {
-                    fs.Write(WriteContent, 0, WriteContent.Length);
+                    fs.Write(writeContent, 0, writeContent.Length);
                     fs.Flush();
                     fs.Close();
                 }

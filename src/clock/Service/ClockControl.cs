@@ -40,8 +40,7 @@ namespace clock.Service
             }
             catch (Exception ex)
             {
-                string error = "Init Exception：" + ex.Message;
-                logger.Error(error);
+                logger.Error("Init Exception：" + ex.Message);
             }
         }
 
@@ -134,7 +133,7 @@ namespace clock.Service
         private Timer stopwatchRun = null;
         private Stopwatch stopwatchElapse = null;
         private long stopwatchStartMills = 0;
-        private const int MAX_SHOW_COUT = 10;
+        private const int MAX_SHOW_COUNT = 10;
         private List<string> stopwatchCountList = new List<string>();
 
         public void StopwatchStart()
@@ -240,9 +239,9 @@ namespace clock.Service
             }
             if (appSetting.ShowStopwatchMillis == (int)ShowMillisType.Show)
             {
-                // Here MAX_SHOW_COUT also serves as the divisor from milliseconds to hundredths:
+                // Here MAX_SHOW_COUNT also serves as the divisor from milliseconds to hundredths:
                 // 437 ms becomes ".43".
-                clockContent += string.Format(".{0:D2}", mills / MAX_SHOW_COUT);
+                clockContent += string.Format(".{0:D2}", mills / MAX_SHOW_COUNT);
             }
 
             var content = string.Format("计次{0}：{1}", stopwatchCountList.Count + 1, clockContent);
@@ -399,7 +398,7 @@ namespace clock.Service
                 }
                 else if (appSetting.CurrentMode == 1)
                 {
-                    ShowCountdownContent(); ;
+                    ShowCountdownContent();
                 }
                 else if (appSetting.CurrentMode == 2)
                 {
@@ -428,7 +427,7 @@ namespace clock.Service
             }
             if (appSetting.ShowStopwatchMillis == (int)ShowMillisType.Show)
             {
-                clockContent += string.Format(".{0:D2}", mills / MAX_SHOW_COUT);
+                clockContent += string.Format(".{0:D2}", mills / MAX_SHOW_COUNT);
             }
 
             // Shows at most the 10 newest laps, newest first, below the running time.
@@ -437,7 +436,7 @@ namespace clock.Service
             {
                 clockContent += Environment.NewLine + stopwatchCountList[i];
                 showCount += 1;
-                if (showCount >= MAX_SHOW_COUT)
+                if (showCount >= MAX_SHOW_COUNT)
                 {
                     break;
                 }

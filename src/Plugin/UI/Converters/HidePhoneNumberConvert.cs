@@ -27,7 +27,8 @@ namespace Plugin.UI.Converters
 
             if (phone != null)
             {
-                int count = phone.Length; if (count > 0)
+                int count = phone.Length;
+                if (count > 0)
                 {
                     // About the second-to-last third of the text is replaced. For 11 characters,
                     // num is 4 and next is 3, so characters 3 to 6 become "****". One character

@@ -27,9 +27,8 @@ namespace Plugin.UI.Converters
                 return value;
             }
 
-            if (value is bool)
+            if (value is bool target)
             {
-                bool target = (bool)value;
                 if (targetType == typeof(bool))
                 {
                     return !target;

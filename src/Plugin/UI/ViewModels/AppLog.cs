@@ -80,7 +80,7 @@ namespace Plugin.UI.ViewModels
             {
                 // The collection is bound to the view, so it must be changed on the UI thread. If
                 // there is no current application or dispatcher, the message is dropped.
-                System.Windows.Application.Current?.Dispatcher?.BeginInvoke((Action)(() =>
+                System.Windows.Application.Current?.Dispatcher?.BeginInvoke(() =>
                 {
                     var view = log.ToViewString();
                     // The oldest entry is dropped only when the count is above 2000, so the list
@@ -91,7 +91,7 @@ namespace Plugin.UI.ViewModels
                     }
 
                     daemonLogs.Add(view);
-                }), Array.Empty<object>());
+                });
             }
         }
 
